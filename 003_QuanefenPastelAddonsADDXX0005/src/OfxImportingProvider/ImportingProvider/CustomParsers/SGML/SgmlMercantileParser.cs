@@ -1,0 +1,89 @@
+using Quanefen.Pastel.Common.Importing;
+using Quanefen.Pastel.Common.Importing.BankStatements;
+using Quanefen.Pastel.Common.Importing.BankStatements.Enum;
+using System;
+
+namespace Quanefen.Pastel.Common.Importing.BankStatements.Providers.OFX.CustomParsers.SGML
+{
+    internal class SgmlMercantileParser : SgmlParser
+    {
+        public string TRANSACTION_FEE = "FEE";
+
+        public override BankStatement ParseContent(string fileContent)
+        {
+            var bankStatement = new BankStatement();
+
+            bankStatement.BankName = GetValueFromNodeName(fileContent, BANK_NAME);
+            bankStatement.AccountId = GetValueFromNodeName(fileContent, ACCOUNT_NUMBER);
+
+            BankAccountType bankAccTypeEnum;
+
+            if (System.Enum.TryParse<BankAccountType>(GetValueFromNodeName(fileContent, ACCOUNT_TYPE).ToUpper(), out bankAccTypeEnum))
+                bankStatement.AccountType = bankAccTypeEnum;
+
+            int where = fileContent.IndexOf(GetTaggedNode(STATEMENT_TRANSACTION), GetTaggedNode(STATEMENT_TRANSACTION).Length); //Start at first occurrence
+
+            while (where >= 0)
+            {
+                var trans = new BankStatementTransaction();
+
+                trans.LinkTypeId = 1;
+
+                trans.Date = DateTime.ParseExact(GetValueFromNodeName(fileContent.Substring(where, fileContent.Length - where), TRANSACTION_DATE, NULL_DATE_VAL).Trim(), new[] { "yyyyMMdd", "yyyy-MM-dd", "yyyyMMddhhmmss" }, System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None);
+
+                trans.InclusiveAmount = Convert.ToDecimal(GetValueFromNodeName(fileContent.Substring(where, fileContent.Length - where), TRANSACTION_AMOUNT, "0"));
+
+                trans.TransactionId = GetValueFromNodeName(fileContent.Substring(where, fileContent.Length - where), TRANSACTION_ID);
+
+                trans.Description =
+                    GetValueFromNodeName(fileContent.Substring(where, fileContent.Length - where), TRANSACTION_MEMO) != string.Empty ? GetValueFromNodeName(fileContent.Substring(where, fileContent.Length - where), TRANSACTION_MEMO) : (GetValueFromNodeName(fileContent.Substring(where, fileContent.Length - where), TRANSACTION_NAME) != string.Empty ? GetValueFromNodeName(fileContent.Substring(where, fileContent.Length - where), TRANSACTION_NAME) : (GetValueFromNodeName(fileContent.Substring(where, fileContent.Length - where), TRANSACTION_TYPE) != string.Empty ? GetValueFromNodeName(fileContent.Substring(where, fileContent.Length - where), TRANSACTION_TYPE) : string.Empty));
+
+                trans.TransactionId = String.Format("{0}{1}{2}", trans.Date.ToString("yyyyMMdd"), trans.TransactionId, bankStatement.AccountId);
+
+                trans.DocumentNumber = String.Format("{0}-{1}", trans.Date.ToString("yyyyMMdd"), GetNextSequenceNumberForDate(trans.Date.ToString("yyyyMMdd")));
+
+                trans.Reference = trans.DocumentNumber;
+
+                trans.OriginalDocumentNumber = trans.DocumentNumber;
+
+                trans.PaymentReceipt = trans.InclusiveAmount >= 0 ? "Receipt" : "Payment";
+
+                bankStatement.Transactions.Add(trans);
+
+                string perhapsFee = GetValueFromNodeName(fileContent.Substring(where, fileContent.Length - where), TRANSACTION_FEE);
+
+                if (perhapsFee != "")
+                {
+                    trans = new BankStatementTransaction();
+
+                    trans.LinkTypeId = 1;
+
+                    trans.Date = DateTime.ParseExact(GetValueFromNodeName(fileContent.Substring(where, fileContent.Length - where), TRANSACTION_DATE, NULL_DATE_VAL).Trim(), new[] { "yyyyMMdd", "yyyy-MM-dd", "yyyyMMddhhmmss" }, System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None);
+
+                    trans.InclusiveAmount = Convert.ToDecimal(GetValueFromNodeName(fileContent.Substring(where, fileContent.Length - where), TRANSACTION_FEE, "0"));
+
+                    trans.TransactionId = GetValueFromNodeName(fileContent.Substring(where, fileContent.Length - where), TRANSACTION_ID);
+
+                    trans.Description =
+                        GetValueFromNodeName(fileContent.Substring(where, fileContent.Length - where), TRANSACTION_MEMO) != string.Empty ? "Fee for " + GetValueFromNodeName(fileContent.Substring(where, fileContent.Length - where), TRANSACTION_MEMO) : (GetValueFromNodeName(fileContent.Substring(where, fileContent.Length - where), TRANSACTION_NAME) != string.Empty ? "Fee for " + GetValueFromNodeName(fileContent.Substring(where, fileContent.Length - where), TRANSACTION_NAME) : (GetValueFromNodeName(fileContent.Substring(where, fileContent.Length - where), TRANSACTION_TYPE) != string.Empty ? "Fee for " + GetValueFromNodeName(fileContent.Substring(where, fileContent.Length - where), TRANSACTION_TYPE) : string.Empty));
+
+                    trans.TransactionId = String.Format("{0}{1}{2}", trans.Date.ToString("yyyyMMdd"), trans.TransactionId, bankStatement.AccountId);
+
+                    trans.DocumentNumber = String.Format("{0}-{1}", trans.Date.ToString("yyyyMMdd"), GetNextSequenceNumberForDate(trans.Date.ToString("yyyyMMdd")));
+
+                    trans.Reference = trans.DocumentNumber;
+
+                    trans.OriginalDocumentNumber = trans.DocumentNumber;
+
+                    trans.PaymentReceipt = trans.InclusiveAmount >= 0 ? "Receipt" : "Payment";
+
+                    bankStatement.Transactions.Add(trans);
+                }
+
+                where = fileContent.IndexOf(GetTaggedNode(STATEMENT_TRANSACTION), where + GetTaggedNode(STATEMENT_TRANSACTION).Length); //Next occurrence
+
+            }
+            return bankStatement;
+        }
+    }
+}

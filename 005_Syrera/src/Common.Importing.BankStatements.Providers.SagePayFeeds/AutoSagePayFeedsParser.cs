@@ -18,11 +18,11 @@ namespace Quanefen.Pastel.Common.Importing.BankStatements.Providers.SagePayFeeds
         public AutoSagePayFeedsParser(string serviceKey)
         {
             this.serviceKey = serviceKey;
-            binding = new BasicHttpBinding(BasicHttpSecurityMode.Transport)
+            remoteAddress = new EndpointAddress(Environment.GetEnvironmentVariable("NETCASH_NIF_URL") ?? "https://ws.netcash.co.za/niws/niws_NIF.svc");
+            binding = new BasicHttpBinding(remoteAddress.Uri.Scheme == Uri.UriSchemeHttps ? BasicHttpSecurityMode.Transport : BasicHttpSecurityMode.None)
             {
                 Name = "BasicHttpBinding_INIWS_NIF"
             };
-            remoteAddress = new EndpointAddress("https://ws.netcash.co.za/niws/niws_NIF.svc");
         }
 
         public string RetrieveTransactionTypes()

@@ -19,7 +19,7 @@ namespace Quanefen.Pastel.Common.Importing.BankStatements.Providers.SagePayFeeds
         public BankStatementParameters Parameters { get; set; } = new BankStatementParameters(); 
 
         #region Constructors
-        public CsvCustomParser(string serviceKey): base(new string[] { })
+        public CsvCustomParser(string serviceKey = null): base(new string[] { })
         {
             this.serviceKey = serviceKey;
         }
@@ -31,7 +31,7 @@ namespace Quanefen.Pastel.Common.Importing.BankStatements.Providers.SagePayFeeds
         }
         #endregion
 
-        private decimal parseAmount(string strVal)
+        protected decimal parseAmount(string strVal)
         {
             NumberFormatInfo formatInfo = new NumberFormatInfo();
             formatInfo.NumberDecimalSeparator = ".";
@@ -223,12 +223,12 @@ namespace Quanefen.Pastel.Common.Importing.BankStatements.Providers.SagePayFeeds
 
         #region Helper Methods
 
-        void reader_ParseError(object sender, ParseErrorEventArgs e)
+        protected void reader_ParseError(object sender, ParseErrorEventArgs e)
         {
 
         }
 
-        string getPreProcessedValue(IDataRecord record, BankStatementField field)
+        protected string getPreProcessedValue(IDataRecord record, BankStatementField field)
         {
             string strVal = record.GetString(field.Position);
 
@@ -247,7 +247,7 @@ namespace Quanefen.Pastel.Common.Importing.BankStatements.Providers.SagePayFeeds
         }
 
         // Attempt to select and apply date format from list
-        DateTime getDate(string input, string[] formats)
+        protected DateTime getDate(string input, string[] formats)
         {
             try
             {

@@ -81,8 +81,8 @@ namespace Quanefen.Pastel.Common.Importing.BankStatements.Providers.SagePayFeeds
         // Import using date formats
         public BankStatement GetBankStatement(string fullFileName, params string[] dateFormats)
         {
-            DefaultFormat.DateFormats = dateFormats;
-            return GetBankStatement(fullFileName);
+            (DefaultFormat as CsvImportFormat).Parameters.DateFormats = dateFormats;
+            return GetBankStatement(fullFileName, DefaultFormat);
         }
 
         public override BankStatement GetBankStatement(string fullFileName, BankStatementFormat format)

@@ -1,5 +1,4 @@
 namespace Quanefen.Pastel.Common.Importing.BankStatements.Providers.SagePayFeeds.Services.NIF {
-    [System.Diagnostics.DebuggerStepThroughAttribute()]
     [System.CodeDom.Compiler.GeneratedCodeAttribute("System.ServiceModel", "4.0.0.0")]
     [System.ServiceModel.ServiceContractAttribute(Namespace="http://statements.example/", ConfigurationName="Services.NIF.INIWS_NIF")]
     public interface INIWS_NIF {
@@ -64,18 +63,6 @@ namespace Quanefen.Pastel.Common.Importing.BankStatements.Providers.SagePayFeeds
     public partial class NIWS_NIFClient : System.ServiceModel.ClientBase<Quanefen.Pastel.Common.Importing.BankStatements.Providers.SagePayFeeds.Services.NIF.INIWS_NIF>, Quanefen.Pastel.Common.Importing.BankStatements.Providers.SagePayFeeds.Services.NIF.INIWS_NIF {
         
         public NIWS_NIFClient() {
-        }
-        
-        public NIWS_NIFClient(string endpointConfigurationName) : 
-                base(endpointConfigurationName) {
-        }
-        
-        public NIWS_NIFClient(string endpointConfigurationName, string remoteAddress) : 
-                base(endpointConfigurationName, remoteAddress) {
-        }
-        
-        public NIWS_NIFClient(string endpointConfigurationName, System.ServiceModel.EndpointAddress remoteAddress) : 
-                base(endpointConfigurationName, remoteAddress) {
         }
         
         public NIWS_NIFClient(System.ServiceModel.Channels.Binding binding, System.ServiceModel.EndpointAddress remoteAddress) : 

@@ -5,6 +5,7 @@ using System.Linq;
 using System.Text;
 using System.Text.RegularExpressions;
 using LumenWorks.Framework.IO.Csv;
+using Quanefen.Pastel.Common.Importing.BankStatements.Providers.SagePayFeeds;
 
 namespace Quanefen.Pastel.Common.Importing.BankStatements.Providers.CSV.Parsers
 {

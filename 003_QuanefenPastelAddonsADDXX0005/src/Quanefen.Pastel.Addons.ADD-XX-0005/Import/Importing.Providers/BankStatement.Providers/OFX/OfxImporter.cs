@@ -2,7 +2,6 @@ using System.Linq;
 using Quanefen.Pastel.Common.Exceptions;
 using Quanefen.Pastel.Common.Importing;
 using Quanefen.Pastel.Common.Importing.BankStatements;
-using Quanefen.Pastel.Common.Importing.BankStatements.Provider;
 using Quanefen.Pastel.Common.Logging;
 using System;
 using System.IO;

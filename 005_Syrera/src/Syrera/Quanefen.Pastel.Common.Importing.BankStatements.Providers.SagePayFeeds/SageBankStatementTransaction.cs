@@ -11,19 +11,8 @@ namespace Quanefen.Pastel.Common.Importing.BankStatements.Providers.SagePayFeeds
 
         public SageBankStatementTransaction(BankStatementTransaction transaction)
         {
-            LinkTypeId = transaction.LinkTypeId;
-            Date = transaction.Date;
-            Description = transaction.Description;
-            InclusiveAmount = transaction.InclusiveAmount;
-            TransactionId = transaction.TransactionId;
-            DocumentNumber = transaction.DocumentNumber;
-            OriginalDocumentNumber = transaction.OriginalDocumentNumber;
-            Reference = transaction.Reference;
-            UseTransactionReference = transaction.UseTransactionReference;
-            PaymentReceipt = transaction.PaymentReceipt;
-            Category = transaction.Category;
-            TransactionType = transaction.TransactionType;
-            SagePayLedgerAccount = transaction.SagePayLedgerAccount;
+            foreach (var property in typeof(BankStatementTransaction).GetProperties())
+                property.SetValue(this, property.GetValue(transaction));
         }
 
         public string GCS { get; set; }

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.ComponentModel.Composition.Hosting;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using Quanefen.Pastel.Common.Importing.BankStatements;
@@ -27,6 +28,23 @@ namespace Quanefen.Pastel.Importers.Tests
         {
             var format = Format(formatTitle);
             return format.Provider.GetBankStatement(WriteFile(content), format);
+        }
+
+        /// <summary>
+        /// Imports as a host set to South Africa's culture does: it writes decimals with a comma.
+        /// </summary>
+        public static BankStatement ImportUnderCommaDecimalCulture(string formatTitle, string content)
+        {
+            var culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("en-ZA");
+            try
+            {
+                return Import(formatTitle, content);
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
         }
 
         public static string WriteFile(string content)

@@ -58,6 +58,17 @@ namespace Quanefen.Pastel.Importers.Tests
         }
 
         [Fact]
+        public void DayWhoseFileIsNotReadyIsFetchedAtTheNextImport()
+        {
+            var notReady = (DateTime.Today.AddDays(-1).ToString("yyyyMMdd") + ".txt", new[] { "FILE NOT READY" });
+            var key = service.ServiceKey(Day(2, "DDC\t1\tFirst day\t10.00\t+"), notReady);
+
+            Assert.Equal(new[] { "First day" }, Import(key).Transactions.Select(t => t.Description));
+            service.Write(key, Day(1, "DDC\t2\tSecond day\t20.00\t+"));
+            Assert.Equal(new[] { "Second day" }, Import(key).Transactions.Select(t => t.Description));
+        }
+
+        [Fact]
         public void UnknownServiceKeyEndsInAuthenticationFailure()
         {
             var error = Assert.Throws<SagePayStatementException>(() => Import("no-such-key"));

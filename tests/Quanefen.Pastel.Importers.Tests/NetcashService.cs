@@ -35,8 +35,13 @@ namespace Quanefen.Pastel.Importers.Tests
             var key = Guid.NewGuid().ToString();
             Directory.CreateDirectory(Path.Combine(dataFolder, key));
             foreach (var file in files)
-                File.WriteAllLines(Path.Combine(dataFolder, key, file.File), file.Lines);
+                Write(key, file);
             return key;
+        }
+
+        public void Write(string serviceKey, (string File, string[] Lines) file)
+        {
+            File.WriteAllLines(Path.Combine(dataFolder, serviceKey, file.File), file.Lines);
         }
 
         public void Dispose()

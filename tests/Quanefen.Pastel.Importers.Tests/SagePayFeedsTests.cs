@@ -12,12 +12,15 @@ namespace Quanefen.Pastel.Importers.Tests
         [Fact]
         public void CsvParserReadsDateDescriptionAmountTriples()
         {
-            var statement = new CsvParser("yyyy/MM/dd").ParseContent("2026/12/01,Deposit,100.50\r\n2026/12/02,Bank fee,-5.00\r\n");
+            const string content = "2026/12/01,Deposit,100.50\r\n2026/12/02,Bank fee,-5.00\r\n";
+            var statement = new CsvParser("yyyy/MM/dd").ParseContent(content);
 
             Assert.Equal(new[] { new DateTime(2026, 12, 1), new DateTime(2026, 12, 2) }, statement.Transactions.Select(t => t.Date));
             Assert.Equal(new[] { "Deposit", "Bank fee" }, statement.Transactions.Select(t => t.Description));
             Assert.Equal(new[] { 100.50m, -5.00m }, statement.Transactions.Select(t => t.InclusiveAmount));
             Assert.Equal(new[] { "Receipt", "Payment" }, statement.Transactions.Select(t => t.PaymentReceipt));
+            var lineFeedOnly = new CsvParser("yyyy/MM/dd").ParseContent(content.Replace("\r\n", "\n"));
+            Assert.Equal(new[] { 100.50m, -5.00m }, lineFeedOnly.Transactions.Select(t => t.InclusiveAmount));
         }
 
         [Fact]

@@ -20,7 +20,7 @@ namespace Quanefen.Pastel.Importers.Tests
         [Fact]
         public void NedinformReadsSignAtTheEndAndCentsWithoutDecimalPoint()
         {
-            var statement = Importers.Import("Nedinform", string.Join("\r\n",
+            var statement = Importers.ImportUnderCommaDecimalCulture("Nedinform", string.Join("\r\n",
                 Line((0, "NEDINFORM"), (16, "20261201"), (24, "Salary ACME"), (54, "000000001234500")),
                 Line((16, "20261201"), (24, "Debit order"), (54, "00000000012345-")),
                 Line((16, "20261202"), (24, "Card purchase"), (54, "         99.95-"))));
@@ -39,10 +39,12 @@ namespace Quanefen.Pastel.Importers.Tests
                 "STANDARD BANK CATS", "ACCOUNT 012345678",
                 Line((8, "20261130"), (18, "OPEN"), (26, "          5000.00"), (45, "Opening balance")),
                 Line((8, "20261201"), (18, "TRANS"), (26, "          250.00-"), (45, "PAYMENT TO"), (78, "MUNICIPALITY REF 123")),
-                Line((8, "20261202"), (18, "close"), (26, "          4750.00"))));
+                Line((8, "20261202"), (18, "close"), (26, "          4750.00")),
+                // The last line ends where its second description column ends.
+                Line((8, "20261203"), (18, "TRANS"), (26, "          100.00-"), (45, "DEBIT ORDER"), (78, "INSURANCE PREMIUM POLICY NUMBER 000042")).Substring(0, 116)));
 
-            var transaction = Assert.Single(statement.Transactions);
-            Assert.Equal("PAYMENT TO MUNICIPALITY REF 123", transaction.Description);
+            Assert.Equal(new[] { "PAYMENT TO MUNICIPALITY REF 123", "DEBIT ORDER INSURANCE PREMIUM POLICY NUMBER 000042" }, statement.Transactions.Select(t => t.Description));
+            var transaction = statement.Transactions[0];
             Assert.Equal(-250.00m, transaction.InclusiveAmount);
             Assert.Equal("TRANS", transaction.Category);
             Assert.Equal(new DateTime(2026, 12, 1), transaction.Date);

@@ -102,6 +102,7 @@ namespace Quanefen.Pastel.Common.Importing.BankStatements.Providers.SagePayFeeds
                     switch (retrieveMerchantStatement)
                     {
                         case "FILE NOT READY":
+                            return null;
                         case "NO CHANGE":
                             return "";
                         default:
@@ -162,6 +163,8 @@ namespace Quanefen.Pastel.Common.Importing.BankStatements.Providers.SagePayFeeds
                 {
                     DateTime nextStatementDate = DateTime.Now;
                     string statement = RetrieveMerchantStatement(dateTime);
+                    if (statement == null)
+                        break;
                     vistaDBHelper.SaveFeed(serviceKey, dateTime, nextStatementDate);
                     if (statement.Length > 0)
                     {

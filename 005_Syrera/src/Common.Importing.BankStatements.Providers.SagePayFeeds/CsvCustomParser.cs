@@ -100,12 +100,12 @@ namespace Quanefen.Pastel.Common.Importing.BankStatements.Providers.SagePayFeeds
                     transaction.Description = getPreProcessedValue(record, Parameters.Fields["Description"]);
                 }
                 
-                if (Parameters.Fields["Debit"].Position > 0)
+                if (Parameters.Fields["Debit"].Position >= 0)
                 {
                     transaction.InclusiveAmount = parseAmount(getPreProcessedValue(record,
                         Parameters.Fields["Debit"]));
                 }
-                if (Parameters.Fields["Credit"].Position > 0 &&
+                if (Parameters.Fields["Credit"].Position >= 0 &&
                     transaction.InclusiveAmount == 0)
                 {
                     transaction.InclusiveAmount = -parseAmount(getPreProcessedValue(record,
@@ -121,7 +121,7 @@ namespace Quanefen.Pastel.Common.Importing.BankStatements.Providers.SagePayFeeds
                 transaction.TransactionType = getPreProcessedValue(record, Parameters.Fields["Type"]);
                 transaction.SagePayLedgerAccount = record.FieldCount >= 11 ? getPreProcessedValue(record, Parameters.Fields["Account"]): "";
                 if (Parameters.Fields["Symbol"] != null &&
-                    Parameters.Fields["Symbol"].Position > 0)
+                    Parameters.Fields["Symbol"].Position >= 0)
                 {
                     if (getPreProcessedValue(record, Parameters.Fields["Symbol"]) == "-")
                     {
@@ -137,7 +137,7 @@ namespace Quanefen.Pastel.Common.Importing.BankStatements.Providers.SagePayFeeds
                 {
                     transaction.PaymentReceipt = transaction.InclusiveAmount>=0?"Receipt":"Payment";
                 }
-                if (Parameters.Fields["302"] != null && Parameters.Fields["302"].Position > 0)
+                if (Parameters.Fields["302"] != null && Parameters.Fields["302"].Position >= 0)
                 {
                     SageBankStatementTransaction sageTransaction = new SageBankStatementTransaction(transaction);
                     var type = getPreProcessedValue(record, Parameters.Fields["301"]);

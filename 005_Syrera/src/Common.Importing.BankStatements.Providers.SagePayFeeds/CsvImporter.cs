@@ -92,7 +92,7 @@ namespace Quanefen.Pastel.Common.Importing.BankStatements.Providers.SagePayFeeds
                 throw new FileNotFoundException("CSV File not found.");
             }
 
-            return GetBankTransactions(new FileStream(fullFileName, FileMode.Open), format as CsvImportFormat);
+            return GetBankTransactions(new FileStream(fullFileName, FileMode.Open, FileAccess.Read), format as CsvImportFormat);
         }
 
         // Gets rows from stream which an input file is resolved to

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
+using System.Text.RegularExpressions;
 using Quanefen.Pastel.Common.Importing;
 
 namespace Quanefen.Pastel.Common.Importing.BankStatements.Providers.SagePayFeeds
@@ -49,7 +50,7 @@ namespace Quanefen.Pastel.Common.Importing.BankStatements.Providers.SagePayFeeds
             Boolean lTextCSV = false, lQuotationOpened = false;
             StringBuilder lCurrentText = new StringBuilder();
 
-            foreach (Char c in pLine.ToCharArray())
+            foreach (Char c in Regex.Replace(pLine, "(?<!\r)\n", "\r\n").ToCharArray())
                 switch (c.ToString())
                 {
                     case "\"":
@@ -61,7 +62,10 @@ namespace Quanefen.Pastel.Common.Importing.BankStatements.Providers.SagePayFeeds
                     case ",":
                         lTextCSV = false;
                         if (lQuotationOpened)
+                        {
+                            lCurrentText.Append(c);
                             continue;
+                        }
                         lElements.Add(lCurrentText.ToString());
                         lCurrentText.Remove(0, lCurrentText.Length);
                         continue;

@@ -25,18 +25,21 @@ namespace Quanefen.Pastel.Common.Importing.BankStatements.Providers.OFX.CustomPa
 
             while (where >= 0)
             {
+                int next = fileContent.IndexOf(GetTaggedNode(STATEMENT_TRANSACTION), where + GetTaggedNode(STATEMENT_TRANSACTION).Length); //Next occurrence
+                string transactionContent = fileContent.Substring(where, (next >= 0 ? next : fileContent.Length) - where);
+
                 var trans = new BankStatementTransaction();
 
                 trans.LinkTypeId = 1;
 
-                trans.Date = DateTime.ParseExact(GetValueFromNodeName(fileContent.Substring(where, fileContent.Length - where), TRANSACTION_DATE, NULL_DATE_VAL).Trim(), new[] { "yyyyMMdd", "yyyy-MM-dd", "yyyyMMddhhmmss" }, System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None);
+                trans.Date = DateTime.ParseExact(GetValueFromNodeName(transactionContent, TRANSACTION_DATE, NULL_DATE_VAL).Trim(), new[] { "yyyyMMdd", "yyyy-MM-dd", "yyyyMMddHHmmss" }, System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None);
 
-                trans.InclusiveAmount = Convert.ToDecimal(GetValueFromNodeName(fileContent.Substring(where, fileContent.Length - where), TRANSACTION_AMOUNT, "0"));
+                trans.InclusiveAmount = Convert.ToDecimal(GetValueFromNodeName(transactionContent, TRANSACTION_AMOUNT, "0"), System.Globalization.CultureInfo.InvariantCulture);
 
-                trans.TransactionId = GetValueFromNodeName(fileContent.Substring(where, fileContent.Length - where), TRANSACTION_ID);
+                trans.TransactionId = GetValueFromNodeName(transactionContent, TRANSACTION_ID);
 
                 trans.Description =
-                    GetValueFromNodeName(fileContent.Substring(where, fileContent.Length - where), TRANSACTION_MEMO) != string.Empty ? GetValueFromNodeName(fileContent.Substring(where, fileContent.Length - where), TRANSACTION_MEMO) : (GetValueFromNodeName(fileContent.Substring(where, fileContent.Length - where), TRANSACTION_NAME) != string.Empty ? GetValueFromNodeName(fileContent.Substring(where, fileContent.Length - where), TRANSACTION_NAME) : (GetValueFromNodeName(fileContent.Substring(where, fileContent.Length - where), TRANSACTION_TYPE) != string.Empty ? GetValueFromNodeName(fileContent.Substring(where, fileContent.Length - where), TRANSACTION_TYPE) : string.Empty));
+                    GetValueFromNodeName(transactionContent, TRANSACTION_MEMO) != string.Empty ? GetValueFromNodeName(transactionContent, TRANSACTION_MEMO) : (GetValueFromNodeName(transactionContent, TRANSACTION_NAME) != string.Empty ? GetValueFromNodeName(transactionContent, TRANSACTION_NAME) : (GetValueFromNodeName(transactionContent, TRANSACTION_TYPE) != string.Empty ? GetValueFromNodeName(transactionContent, TRANSACTION_TYPE) : string.Empty));
 
                 trans.TransactionId = String.Format("{0}{1}{2}", trans.Date.ToString("yyyyMMdd"), trans.TransactionId, bankStatement.AccountId);
 
@@ -50,7 +53,7 @@ namespace Quanefen.Pastel.Common.Importing.BankStatements.Providers.OFX.CustomPa
 
                 bankStatement.Transactions.Add(trans);
 
-                string perhapsFee = GetValueFromNodeName(fileContent.Substring(where, fileContent.Length - where), TRANSACTION_FEE);
+                string perhapsFee = GetValueFromNodeName(transactionContent, TRANSACTION_FEE);
 
                 if (perhapsFee != "")
                 {
@@ -58,14 +61,14 @@ namespace Quanefen.Pastel.Common.Importing.BankStatements.Providers.OFX.CustomPa
 
                     trans.LinkTypeId = 1;
 
-                    trans.Date = DateTime.ParseExact(GetValueFromNodeName(fileContent.Substring(where, fileContent.Length - where), TRANSACTION_DATE, NULL_DATE_VAL).Trim(), new[] { "yyyyMMdd", "yyyy-MM-dd", "yyyyMMddhhmmss" }, System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None);
+                    trans.Date = DateTime.ParseExact(GetValueFromNodeName(transactionContent, TRANSACTION_DATE, NULL_DATE_VAL).Trim(), new[] { "yyyyMMdd", "yyyy-MM-dd", "yyyyMMddHHmmss" }, System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None);
 
-                    trans.InclusiveAmount = Convert.ToDecimal(GetValueFromNodeName(fileContent.Substring(where, fileContent.Length - where), TRANSACTION_FEE, "0"));
+                    trans.InclusiveAmount = Convert.ToDecimal(GetValueFromNodeName(transactionContent, TRANSACTION_FEE, "0"), System.Globalization.CultureInfo.InvariantCulture);
 
-                    trans.TransactionId = GetValueFromNodeName(fileContent.Substring(where, fileContent.Length - where), TRANSACTION_ID);
+                    trans.TransactionId = GetValueFromNodeName(transactionContent, TRANSACTION_ID);
 
                     trans.Description =
-                        GetValueFromNodeName(fileContent.Substring(where, fileContent.Length - where), TRANSACTION_MEMO) != string.Empty ? "Fee for " + GetValueFromNodeName(fileContent.Substring(where, fileContent.Length - where), TRANSACTION_MEMO) : (GetValueFromNodeName(fileContent.Substring(where, fileContent.Length - where), TRANSACTION_NAME) != string.Empty ? "Fee for " + GetValueFromNodeName(fileContent.Substring(where, fileContent.Length - where), TRANSACTION_NAME) : (GetValueFromNodeName(fileContent.Substring(where, fileContent.Length - where), TRANSACTION_TYPE) != string.Empty ? "Fee for " + GetValueFromNodeName(fileContent.Substring(where, fileContent.Length - where), TRANSACTION_TYPE) : string.Empty));
+                        GetValueFromNodeName(transactionContent, TRANSACTION_MEMO) != string.Empty ? "Fee for " + GetValueFromNodeName(transactionContent, TRANSACTION_MEMO) : (GetValueFromNodeName(transactionContent, TRANSACTION_NAME) != string.Empty ? "Fee for " + GetValueFromNodeName(transactionContent, TRANSACTION_NAME) : (GetValueFromNodeName(transactionContent, TRANSACTION_TYPE) != string.Empty ? "Fee for " + GetValueFromNodeName(transactionContent, TRANSACTION_TYPE) : string.Empty));
 
                     trans.TransactionId = String.Format("{0}{1}{2}", trans.Date.ToString("yyyyMMdd"), trans.TransactionId, bankStatement.AccountId);
 
@@ -80,7 +83,7 @@ namespace Quanefen.Pastel.Common.Importing.BankStatements.Providers.OFX.CustomPa
                     bankStatement.Transactions.Add(trans);
                 }
 
-                where = fileContent.IndexOf(GetTaggedNode(STATEMENT_TRANSACTION), where + GetTaggedNode(STATEMENT_TRANSACTION).Length); //Next occurrence
+                where = next;
 
             }
             return bankStatement;

@@ -87,7 +87,7 @@ namespace Quanefen.Pastel.Common.Importing.BankStatements.Providers.QIF
 		{
 			if (!System.IO.File.Exists(fullFileName))
 				throw new FileNotFoundException("File not found.");
-			using (System.IO.FileStream fileStream = new System.IO.FileStream(fullFileName,FileMode.Open))
+			using (System.IO.FileStream fileStream = new System.IO.FileStream(fullFileName,FileMode.Open,FileAccess.Read))
 			{
 				return LoadQifFile(fileStream); 
 			}

@@ -24,8 +24,9 @@ namespace Quanefen.Pastel.Common.Importing.BankStatements.Providers.QIF
                 String value = fileContent.Substring(fileContent.IndexOf("\r\nD", transpos) + 3, fileContent.IndexOf("\r\n", fileContent.IndexOf("\r\nD", transpos) + 3) - fileContent.IndexOf("\r\nD", transpos) - 3);
                 trans.Date = DateTime.ParseExact(value, dateFormats, System.Threading.Thread.CurrentThread.CurrentCulture, System.Globalization.DateTimeStyles.None);
                 // Get Description 
-                trans.Description = fileContent.IndexOf("\r\nP", transpos) > 0 ? fileContent.Substring(fileContent.IndexOf("\r\nP", transpos) + 3, fileContent.IndexOf("\r\n", fileContent.IndexOf("\r\nP", transpos) + 3) - fileContent.IndexOf("\r\nP", transpos) - 3) :
-                    (fileContent.IndexOf("\r\nM", transpos) > 0 ? fileContent.Substring(fileContent.IndexOf("\r\nM", transpos) + 3, fileContent.IndexOf("\r\n", fileContent.IndexOf("\r\nM", transpos) + 3) - fileContent.IndexOf("\r\nM", transpos) - 3) : String.Empty);
+                int recordEnd = fileContent.IndexOf("\r\n^", transpos) >= 0 ? fileContent.IndexOf("\r\n^", transpos) : fileContent.Length;
+                trans.Description = fileContent.IndexOf("\r\nP", transpos, recordEnd - transpos) > 0 ? fileContent.Substring(fileContent.IndexOf("\r\nP", transpos) + 3, fileContent.IndexOf("\r\n", fileContent.IndexOf("\r\nP", transpos) + 3) - fileContent.IndexOf("\r\nP", transpos) - 3) :
+                    (fileContent.IndexOf("\r\nM", transpos, recordEnd - transpos) > 0 ? fileContent.Substring(fileContent.IndexOf("\r\nM", transpos) + 3, fileContent.IndexOf("\r\n", fileContent.IndexOf("\r\nM", transpos) + 3) - fileContent.IndexOf("\r\nM", transpos) - 3) : String.Empty);
                 // Get Inclusive Amount 
                 trans.InclusiveAmount = Convert.ToDecimal(fileContent.Substring(fileContent.IndexOf("\r\nT", transpos) + 3, fileContent.IndexOf("\r\n", fileContent.IndexOf("\r\nT", transpos) + 3) - fileContent.IndexOf("\r\nT", transpos) - 3));
                 trans.TransactionId = string.Format("{0}{1}{2}", trans.Date.ToString("yyyyMMdd"), Guid.NewGuid().ToString(), statement.AccountId);

@@ -31,7 +31,7 @@ namespace Quanefen.Pastel.Common.Importing.BankStatements.Providers.CSV.Parsers
                     var hash = splitDoc.Last();
 
                     //Minus hash
-                    var minusHash = fileContent.Replace(Environment.NewLine + hash, "");
+                    var minusHash = Regex.Replace(fileContent, "(\r\n|\r|\n)" + hash + "[\r\n]*$", "");
 
                     //Test hash
                     if (ComputeHash(minusHash, Parameters.HashSettings.Salt, BankStatementParameters.SaltLocation.End).ToUpper() != hash.ToUpper())
@@ -87,11 +87,11 @@ namespace Quanefen.Pastel.Common.Importing.BankStatements.Providers.CSV.Parsers
                     transaction.Description = getPreProcessedValue(record, field1);
                 }
 
-                if (Parameters.Fields["Debit"].Position > 0)
+                if (Parameters.Fields["Debit"].Position >= 0)
                 {
                     transaction.InclusiveAmount = parseAmount(getPreProcessedValue(record, Parameters.Fields["Debit"]));
                 }
-                if (Parameters.Fields["Credit"].Position > 0 && transaction.InclusiveAmount == 0)
+                if (Parameters.Fields["Credit"].Position >= 0 && transaction.InclusiveAmount == 0)
                 {
                     transaction.InclusiveAmount = -parseAmount(getPreProcessedValue(record, Parameters.Fields["Credit"]));
                 }
@@ -109,7 +109,7 @@ namespace Quanefen.Pastel.Common.Importing.BankStatements.Providers.CSV.Parsers
 
                 transaction.PaymentReceipt = transaction.InclusiveAmount >= 0 ? "Receipt" : "Payment";
 
-                if (Parameters.Fields["Symbol"] != null && Parameters.Fields["Symbol"].Position > 0)
+                if (Parameters.Fields["Symbol"] != null && Parameters.Fields["Symbol"].Position >= 0)
                 {
                     var symbol = getPreProcessedValue(record, Parameters.Fields["Symbol"]);
                     if (symbol == "DR")

@@ -92,7 +92,7 @@ namespace Quanefen.Pastel.Common.Importing.BankStatements.Providers.OFX
             capitecBank.SupportedCountryCodes.Add("ZA");
             formats.Add(capitecBank);
 
-            var genericFormat = new OfxImportFormat(this, new Guid("05B0C6FE-53A7-42B2-B4B8-C56C883D2AE9")) { Title = title, SupportedFileTypeExtensions = SupportedFileTypeExtensions };
+            var genericFormat = new OfxImportFormat(this, new Guid("3F6D1C2A-8B47-4E59-A1D3-6C2E9F0B7A45")) { Title = title, SupportedFileTypeExtensions = SupportedFileTypeExtensions };
             genericFormat.SupportedCountryCodes.Add("*");
             formats.Add(genericFormat);
         }
@@ -180,7 +180,7 @@ namespace Quanefen.Pastel.Common.Importing.BankStatements.Providers.OFX
             if (!File.Exists(fullFileName))
                 throw new FileNotFoundException("File not found.");
 
-            BankStatement bankStatement = LoadOfxFile(new FileStream(fullFileName, FileMode.Open), format as OfxImportFormat);
+            BankStatement bankStatement = LoadOfxFile(new FileStream(fullFileName, FileMode.Open, FileAccess.Read), format as OfxImportFormat);
 
             if (bankStatement.Transactions.Count > 1 && bankStatement.Transactions[0].Date > bankStatement.Transactions[bankStatement.Transactions.Count - 1].Date)
                 bankStatement.Transactions.Reverse();

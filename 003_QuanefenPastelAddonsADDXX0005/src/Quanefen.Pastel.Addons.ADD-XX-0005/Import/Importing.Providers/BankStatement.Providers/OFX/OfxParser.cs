@@ -32,9 +32,9 @@ namespace Quanefen.Pastel.Common.Importing.BankStatements.Providers.OFX
                 var trans = new BankStatementTransaction();
                 trans.LinkTypeId = 1;
 
-                trans.Date = DateTime.ParseExact(transaction.Element(TRANSACTION_DATE).Value, new[] { "yyyyMMdd", "yyyy-MM-dd", "yyyyMMddhhmmss" }, CultureInfo.InvariantCulture, DateTimeStyles.None);
+                trans.Date = DateTime.ParseExact(transaction.Element(TRANSACTION_DATE).Value, new[] { "yyyyMMdd", "yyyy-MM-dd", "yyyyMMddHHmmss" }, CultureInfo.InvariantCulture, DateTimeStyles.None);
 
-                trans.InclusiveAmount = Convert.ToDecimal(transaction.Element(TRANSACTION_AMOUNT).Value);
+                trans.InclusiveAmount = Convert.ToDecimal(transaction.Element(TRANSACTION_AMOUNT).Value, CultureInfo.InvariantCulture);
 
                 trans.TransactionId = transaction.Element(TRANSACTION_ID).Value;
 

@@ -23,18 +23,21 @@ namespace Quanefen.Pastel.Common.Importing.BankStatements.Providers.OFX
 
             while (where >= 0)
             {
+                int next = fileContent.IndexOf(GetTaggedNode(STATEMENT_TRANSACTION), where + GetTaggedNode(STATEMENT_TRANSACTION).Length); //Next occurrence
+                string transactionContent = fileContent.Substring(where, (next >= 0 ? next : fileContent.Length) - where);
+
                 var trans = new BankStatementTransaction();
 
                 trans.LinkTypeId = 1;
 
-                trans.Date = DateTime.ParseExact(GetValueFromNodeName(fileContent.Substring(where, fileContent.Length - where), TRANSACTION_DATE, NULL_DATE_VAL).Trim(), new[] { "yyyyMMdd", "yyyy-MM-dd", "yyyyMMddhhmmss" }, System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None);
+                trans.Date = DateTime.ParseExact(GetValueFromNodeName(transactionContent, TRANSACTION_DATE, NULL_DATE_VAL).Trim(), new[] { "yyyyMMdd", "yyyy-MM-dd", "yyyyMMddHHmmss" }, System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None);
 
-                trans.InclusiveAmount = Convert.ToDecimal(GetValueFromNodeName(fileContent.Substring(where, fileContent.Length - where), TRANSACTION_AMOUNT, "0"));
+                trans.InclusiveAmount = Convert.ToDecimal(GetValueFromNodeName(transactionContent, TRANSACTION_AMOUNT, "0"), System.Globalization.CultureInfo.InvariantCulture);
 
-                trans.TransactionId = GetValueFromNodeName(fileContent.Substring(where, fileContent.Length - where), TRANSACTION_ID);
+                trans.TransactionId = GetValueFromNodeName(transactionContent, TRANSACTION_ID);
 
                 trans.Description = 
-                    GetValueFromNodeName(fileContent.Substring(where, fileContent.Length - where), TRANSACTION_MEMO) != string.Empty ? GetValueFromNodeName(fileContent.Substring(where, fileContent.Length - where), TRANSACTION_MEMO) : (GetValueFromNodeName(fileContent.Substring(where, fileContent.Length - where), TRANSACTION_NAME) != string.Empty ? GetValueFromNodeName(fileContent.Substring(where, fileContent.Length - where), TRANSACTION_NAME) : string.Empty);
+                    GetValueFromNodeName(transactionContent, TRANSACTION_MEMO) != string.Empty ? GetValueFromNodeName(transactionContent, TRANSACTION_MEMO) : (GetValueFromNodeName(transactionContent, TRANSACTION_NAME) != string.Empty ? GetValueFromNodeName(transactionContent, TRANSACTION_NAME) : string.Empty);
 
                 trans.TransactionId = String.Format("{0}{1}{2}", trans.Date.ToString("yyyyMMdd"), trans.TransactionId, bankStatement.AccountId);
 
@@ -48,7 +51,7 @@ namespace Quanefen.Pastel.Common.Importing.BankStatements.Providers.OFX
 
                 bankStatement.Transactions.Add(trans);
 
-                where = fileContent.IndexOf(GetTaggedNode(STATEMENT_TRANSACTION), where + GetTaggedNode(STATEMENT_TRANSACTION).Length); //Next occurrence
+                where = next;
 
             }
             return bankStatement;
@@ -57,7 +60,7 @@ namespace Quanefen.Pastel.Common.Importing.BankStatements.Providers.OFX
         protected string GetValueFromNodeName(string fileContent, string nodeName, string defaultVal = "")
         {
             if (fileContent.IndexOf(GetTaggedNode(nodeName)) == -1)
-                return string.Empty;
+                return defaultVal;
 
             int index = fileContent.IndexOf(GetTaggedNode(nodeName)) + GetTaggedNode(nodeName).Length;
 

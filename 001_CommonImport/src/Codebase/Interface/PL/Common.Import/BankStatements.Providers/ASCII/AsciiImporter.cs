@@ -96,7 +96,7 @@ namespace Quanefen.Pastel.Common.Importing.BankStatements.Providers.ASCII
                 throw new FileNotFoundException("CSV File not found.");
             }
 
-            using (var stream = new FileStream(fullFileName, FileMode.Open))
+            using (var stream = new FileStream(fullFileName, FileMode.Open, FileAccess.Read))
             {
                 return GetBankTransactions(stream, format as AsciiImportFormat);
             }

@@ -79,7 +79,7 @@ namespace Quanefen.Pastel.Common.Importing.BankStatements.Providers.ASCII
         /// </summary>
         private string defaultSubstring(string input, int start, int length, string defaultVal = "")
         {
-            if (input.Length < start + 1 + length)
+            if (input.Length < start + length)
                 return defaultVal;
             return input.Substring(start, length);
         }
@@ -100,11 +100,11 @@ namespace Quanefen.Pastel.Common.Importing.BankStatements.Providers.ASCII
                 // Nedinform stores the sign at the end of the amount
                 if (rawValue.EndsWith("-"))
                     multiplier = -1;
-                amount = Double.Parse(rawValue.Substring(0, rawValue.Length - 1));
+                amount = Double.Parse(rawValue.Substring(0, rawValue.Length - 1), CultureInfo.InvariantCulture);
             }
             else
             {
-                amount = Double.Parse(rawValue);
+                amount = Double.Parse(rawValue, CultureInfo.InvariantCulture);
             }
             
             if (rawValue.IndexOf('.') < 0)

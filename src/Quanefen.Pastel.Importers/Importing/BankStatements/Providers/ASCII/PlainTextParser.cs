@@ -26,15 +26,14 @@ namespace Quanefen.Pastel.Common.Importing.BankStatements.Providers.ASCII
             for (var i = Parameters.HeaderOffset; i < fileRows.Length - Parameters.FooterOffset; i++)
             {
                 string row = fileRows[i];
-                var t = new BankStatementTransaction {LinkTypeId = 1};
-                t.Date = DateTime.ParseExact(getFieldValue(row, Parameters.Fields["Date"]),
+                var transaction = new BankStatementTransaction {LinkTypeId = 1};
+                transaction.Date = DateTime.ParseExact(getFieldValue(row, Parameters.Fields["Date"]),
                     Parameters.DateFormat, System.Threading.Thread.CurrentThread.CurrentCulture,
                     DateTimeStyles.None);
-                t.Description =
+                transaction.Description =
                     Regex.Replace(getFieldValue(row, Parameters.Fields["Description"]), @"([\r\n]{1,2}|\s{2,})"
                     , " ").TrimEnd();
-                t.InclusiveAmount = getAmount(getFieldValue(row, Parameters.Fields["Debit"]));
-                var transaction = t;
+                transaction.InclusiveAmount = getAmount(getFieldValue(row, Parameters.Fields["Debit"]));
                 transaction.TransactionId = string.Format("{0}{1}{2}", transaction.Date.ToString("yyyyMMdd"),
                                                           Guid.NewGuid().ToString(), bankStatement.AccountId);
                 transaction.DocumentNumber = string.Format("{0}-{1}", transaction.Date.ToString("yyyyMMdd"),

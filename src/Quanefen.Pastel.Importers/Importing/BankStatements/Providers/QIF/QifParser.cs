@@ -15,7 +15,7 @@ namespace Quanefen.Pastel.Common.Importing.BankStatements.Providers.QIF
         {
             BankStatement statement = new BankStatement(); 
             BankStatementTransaction trans; 
-            string[] dateFormats = new string[] { System.Threading.Thread.CurrentThread.CurrentCulture.DateTimeFormat.ShortDatePattern.ToString(), "dd/MM/yy", "yy/MM/dd", "MM/dd/yy", "dd/MM/yyyy" };      //Common Date formats 			
+            string[] dateFormats = new string[] { System.Threading.Thread.CurrentThread.CurrentCulture.DateTimeFormat.ShortDatePattern, "dd/MM/yy", "yy/MM/dd", "MM/dd/yy", "dd/MM/yyyy" };      //Common Date formats 			
             for (int transpos = fileContent.IndexOf("\r\nD"); transpos >= 0; transpos = fileContent.IndexOf("\r\nD", transpos + 3))
             {
                 trans = new BankStatementTransaction(); 

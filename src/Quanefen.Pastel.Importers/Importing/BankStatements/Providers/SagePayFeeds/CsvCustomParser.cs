@@ -73,7 +73,7 @@ namespace Quanefen.Pastel.Common.Importing.BankStatements.Providers.SagePayFeeds
             {
                 counter++;
 
-                IDataRecord record = csv as IDataRecord;
+                IDataRecord record = csv;
 
                 BankStatementTransaction transaction = new BankStatementTransaction();
                 transaction.LinkTypeId = 1;
@@ -142,7 +142,6 @@ namespace Quanefen.Pastel.Common.Importing.BankStatements.Providers.SagePayFeeds
                     SageBankStatementTransaction sageTransaction = new SageBankStatementTransaction(transaction);
                     var type = getPreProcessedValue(record, Parameters.Fields["301"]);
                     var account = getPreProcessedValue(record, Parameters.Fields["302"]);
-                    var txType = getPreProcessedValue(record, Parameters.Fields["Type"]);
                     var ledger = record.FieldCount >= 11 ? getPreProcessedValue(record, Parameters.Fields["Account"]) : "";
                     sageTransaction.Account = "";
                     sageTransaction.GCS = "G";

@@ -59,22 +59,21 @@ namespace Quanefen.Pastel.Common.Importing.BankStatements.Providers.SagePayFeeds
             {
                 Title = "Netcash"
             };
-            var description = netcash.Parameters;
+            var parameters = netcash.Parameters;
             netcash.SupportedFileTypeExtensions = supportedFileTypes;
             netcash.SupportedCountryCodes.Add("ZA");
-            var descriptionMask = description;
-            descriptionMask.Fields["Date"].Position = 0;
-            descriptionMask.Fields["Debit"].Position = 4;
-            descriptionMask.Fields["Description"].Position = 3;
-            descriptionMask.Fields["Symbol"].Position = 5;
-            descriptionMask.Fields["301"].Position = 7;
-            descriptionMask.Fields["302"].Position = 8;
-            descriptionMask.Fields["303"].Position = 9;
-            descriptionMask.Fields["Type"].Position = 1;
-            descriptionMask.Fields["Account"].Position = 10;
-            descriptionMask.HasColumnHeaders = false;
-            descriptionMask.HeaderOffset = 0;
-            descriptionMask.Delimiter = '\t';
+            parameters.Fields["Date"].Position = 0;
+            parameters.Fields["Debit"].Position = 4;
+            parameters.Fields["Description"].Position = 3;
+            parameters.Fields["Symbol"].Position = 5;
+            parameters.Fields["301"].Position = 7;
+            parameters.Fields["302"].Position = 8;
+            parameters.Fields["303"].Position = 9;
+            parameters.Fields["Type"].Position = 1;
+            parameters.Fields["Account"].Position = 10;
+            parameters.HasColumnHeaders = false;
+            parameters.HeaderOffset = 0;
+            parameters.Delimiter = '\t';
             formats.Add(netcash);
         }
 

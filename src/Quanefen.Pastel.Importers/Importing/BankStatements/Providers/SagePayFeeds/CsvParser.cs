@@ -32,7 +32,7 @@ namespace Quanefen.Pastel.Common.Importing.BankStatements.Providers.SagePayFeeds
                 };
 
                 transaction.TransactionId = string.Format("{0}{1}{2}", transaction.Date.ToString("yyyyMMdd"),
-                    Guid.NewGuid().ToString(), result.AccountId); ;
+                    Guid.NewGuid().ToString(), result.AccountId);
                 transaction.DocumentNumber = string.Format("{0}-{1}", transaction.Date.ToString("yyyyMMdd"),
                     GetNextSequenceNumberForDate(transaction.Date.ToString("yyyyMMdd")));
                 transaction.Reference = transaction.DocumentNumber;

@@ -54,7 +54,7 @@ namespace Quanefen.Pastel.Common.Importing.BankStatements.Providers.SagePayFeeds
             bankTrans.TransactionId = string.Format("{0}{1}{2}", bankTrans.Date.ToString("yyyyMMdd"),
                     arrayTrans[2], "");
             
-            if (arrayTrans[5].ToString()=="-")
+            if (arrayTrans[5]=="-")
             {
                 bankTrans.PaymentReceipt = "Payment";
                 bankTrans.InclusiveAmount = bankTrans.InclusiveAmount * -1;

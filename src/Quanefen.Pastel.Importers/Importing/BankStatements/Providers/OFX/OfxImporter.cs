@@ -60,39 +60,39 @@ namespace Quanefen.Pastel.Common.Importing.BankStatements.Providers.OFX
 
         private void populateStockFormats()
         {
-            var SupportedFileTypeExtensions = new[] { "OFX", "OFC" }.ToList();
+            var fileTypeExtensions = new[] { "OFX", "OFC" }.ToList();
 
-            var absaBanking = new OfxImportFormat(this, new Guid("05B0C6FE-53A7-42B2-B4B8-C56C883D2AE9")) { Title = "ABSA Internet Banking", SupportedFileTypeExtensions = SupportedFileTypeExtensions };
+            var absaBanking = new OfxImportFormat(this, new Guid("05B0C6FE-53A7-42B2-B4B8-C56C883D2AE9")) { Title = "ABSA Internet Banking", SupportedFileTypeExtensions = fileTypeExtensions };
             absaBanking.SupportedCountryCodes.Add("ZA");
             formats.Add(absaBanking);
 
-            var fnbBanking = new OfxImportFormat(this, new Guid("9E54C7D4-76A5-4361-990D-148C01217B7B")) { Title = "FNB Personal Banking", SupportedFileTypeExtensions = SupportedFileTypeExtensions };
+            var fnbBanking = new OfxImportFormat(this, new Guid("9E54C7D4-76A5-4361-990D-148C01217B7B")) { Title = "FNB Personal Banking", SupportedFileTypeExtensions = fileTypeExtensions };
             fnbBanking.SupportedCountryCodes.Add("ZA");
             formats.Add(fnbBanking);
 
-            var fnbBusinessBanking = new OfxImportFormat(this, new Guid("54DECFF9-B200-46AA-8E42-348B3D830E37")) { Title = "FNB Business Banking (OFX)", SupportedFileTypeExtensions = SupportedFileTypeExtensions };
+            var fnbBusinessBanking = new OfxImportFormat(this, new Guid("54DECFF9-B200-46AA-8E42-348B3D830E37")) { Title = "FNB Business Banking (OFX)", SupportedFileTypeExtensions = fileTypeExtensions };
             fnbBusinessBanking.SupportedCountryCodes.Add("ZA");
             formats.Add(fnbBusinessBanking);
 
-            var standardBanking = new OfxImportFormat(this, new Guid("9DE9AAE2-9EBC-47BF-BC8F-580F6C9BB915")) { Title = "Standard Bank (OFX)", SupportedFileTypeExtensions = SupportedFileTypeExtensions };
+            var standardBanking = new OfxImportFormat(this, new Guid("9DE9AAE2-9EBC-47BF-BC8F-580F6C9BB915")) { Title = "Standard Bank (OFX)", SupportedFileTypeExtensions = fileTypeExtensions };
             standardBanking.SupportedCountryCodes.Add("ZA");
             formats.Add(standardBanking);
 
-            var mercantileBanking = new OfxImportFormat(this, new Guid("0B2D9CE6-6BEE-4E2D-99AE-2CFCE6C1A297")) { Title = "Mercantile Bank", SupportedFileTypeExtensions = SupportedFileTypeExtensions };
+            var mercantileBanking = new OfxImportFormat(this, new Guid("0B2D9CE6-6BEE-4E2D-99AE-2CFCE6C1A297")) { Title = "Mercantile Bank", SupportedFileTypeExtensions = fileTypeExtensions };
             mercantileBanking.SupportedCountryCodes.Add("ZA");
             mercantileBanking.SgmlParser = new CustomParsers.SGML.SgmlMercantileParser();
             mercantileBanking.OfxParser = new CustomParsers.OFX.OfxMercantileParser();
             formats.Add(mercantileBanking);
 
-            var standardBank = new OfxImportFormat(this, new Guid("7E58FACB-9F87-4090-A3C8-89F38C43A285")) { Title = "Nedbank", SupportedFileTypeExtensions = SupportedFileTypeExtensions };
-            standardBank.SupportedCountryCodes.Add("ZA");
-            formats.Add(standardBank);
+            var nedbank = new OfxImportFormat(this, new Guid("7E58FACB-9F87-4090-A3C8-89F38C43A285")) { Title = "Nedbank", SupportedFileTypeExtensions = fileTypeExtensions };
+            nedbank.SupportedCountryCodes.Add("ZA");
+            formats.Add(nedbank);
 
-            var capitecBank = new OfxImportFormat(this, new Guid("EF4FA25A-A9D5-4491-A077-9BB67F04C9E9")) { Title = "Capitec (OFX)", SupportedFileTypeExtensions = SupportedFileTypeExtensions };
+            var capitecBank = new OfxImportFormat(this, new Guid("EF4FA25A-A9D5-4491-A077-9BB67F04C9E9")) { Title = "Capitec (OFX)", SupportedFileTypeExtensions = fileTypeExtensions };
             capitecBank.SupportedCountryCodes.Add("ZA");
             formats.Add(capitecBank);
 
-            var genericFormat = new OfxImportFormat(this, new Guid("3F6D1C2A-8B47-4E59-A1D3-6C2E9F0B7A45")) { Title = title, SupportedFileTypeExtensions = SupportedFileTypeExtensions };
+            var genericFormat = new OfxImportFormat(this, new Guid("3F6D1C2A-8B47-4E59-A1D3-6C2E9F0B7A45")) { Title = title, SupportedFileTypeExtensions = fileTypeExtensions };
             genericFormat.SupportedCountryCodes.Add("*");
             formats.Add(genericFormat);
         }
@@ -101,10 +101,10 @@ namespace Quanefen.Pastel.Common.Importing.BankStatements.Providers.OFX
         {
             try
             {
-                using (StreamReader x = new StreamReader(stream))
+                using (StreamReader reader = new StreamReader(stream))
                 {
-                    String fileContent = x.ReadToEnd();
-                    x.Close();
+                    String fileContent = reader.ReadToEnd();
+                    reader.Close();
 
                     ParserBase parser;
 

@@ -60,11 +60,11 @@ namespace Quanefen.Pastel.Common.Importing.BankStatements.Providers.QIF
 		{
 			try
 			{
-				using (StreamReader csvRead = new StreamReader(stream))
+				using (StreamReader reader = new StreamReader(stream))
 				{
 					// Read All .. 
-					String fileData = csvRead.ReadToEnd();
-					csvRead.Close();
+					String fileData = reader.ReadToEnd();
+					reader.Close();
 					QifParser parser;
 					// Return Parsed Statement Header and transactions
 					if (!fileData.ToUpper().StartsWith(QIF_HEADER.ToUpper()))

@@ -41,10 +41,10 @@ namespace Quanefen.Pastel.Common.Importing.BankStatements.Providers.SagePayFeeds
 
         private void populateStockFormats()
         {
-            var westPacPro = new BankStatementFormat(this);
-            westPacPro.SupportedCountryCodes.Add("ZA");
-            westPacPro.Title = Title;
-            formats.Add(westPacPro);
+            var netcashFeeds = new BankStatementFormat(this);
+            netcashFeeds.SupportedCountryCodes.Add("ZA");
+            netcashFeeds.Title = Title;
+            formats.Add(netcashFeeds);
         }
 
         public AutoSagePayFeedsImporter(string serviceKey)

@@ -149,17 +149,17 @@ namespace Quanefen.Pastel.Common.Importing.BankStatements.Providers.SagePayFeeds
             try
             {
                 DateTime dateTime;
-                DateTime a = DateTime.Now.Date;
+                DateTime today = DateTime.Now.Date;
                 var lastImportDate = vistaDBHelper.GetLastStatementImportDate(serviceKey);
                 lastImportDate = lastImportDate.AddDays(1);
                 dateTime = lastImportDate.Date;
-                TimeSpan dateDifference = a - dateTime;
+                TimeSpan dateDifference = today - dateTime;
                 if (dateDifference.Days > 90)
                 {
-                    dateTime = a.AddDays(-90);
+                    dateTime = today.AddDays(-90);
                 }
 
-                while (dateTime.Date < a.Date)
+                while (dateTime.Date < today.Date)
                 {
                     DateTime nextStatementDate = DateTime.Now;
                     string statement = RetrieveMerchantStatement(dateTime);

@@ -79,18 +79,18 @@ namespace Quanefen.Pastel.Common.Importing.BankStatements.Providers.SagePayFeeds
                 transaction.LinkTypeId = 1;
                 transaction.Date = getDate(getPreProcessedValue(record, Parameters.Fields["Date"]),
                     Parameters.DateFormats);
-                var defaultMask = Parameters.Fields["Description"];
-                if(defaultMask.MultiColumn)
+                var descriptionField = Parameters.Fields["Description"];
+                if(descriptionField.MultiColumn)
                 {
                     // Build description from multiple columns with set separation
                     var description = new StringBuilder();
 
-                    for (int i = 0; i < defaultMask.Positions.Length; i++)
+                    for (int i = 0; i < descriptionField.Positions.Length; i++)
                     {
                         // Skip anything not defined in the format (-1)
-                        if(defaultMask.Positions[i] != -1)
+                        if(descriptionField.Positions[i] != -1)
                         {
-                            description.Append(record.GetString(defaultMask.Positions[i])+defaultMask.MultiColumnSeparator);
+                            description.Append(record.GetString(descriptionField.Positions[i])+descriptionField.MultiColumnSeparator);
                         }
                     }
                     transaction.Description = description.ToString().Trim();

@@ -53,14 +53,14 @@ namespace Quanefen.Pastel.Common.Importing.BankStatements.Providers.SagePayFeeds
 
         private void populateStockFormats()
         {
-            var supportedFileTypes = new string[] { "CSV" }.ToList();
+            var fileTypeExtensions = new string[] { "CSV" }.ToList();
 
             CsvImportFormat netcash = new CsvImportFormat(this, new Guid("322554d4-140c-41fb-9a7e-c99cbd685bcc"))
             {
                 Title = "Netcash"
             };
             var parameters = netcash.Parameters;
-            netcash.SupportedFileTypeExtensions = supportedFileTypes;
+            netcash.SupportedFileTypeExtensions = fileTypeExtensions;
             netcash.SupportedCountryCodes.Add("ZA");
             parameters.Fields["Date"].Position = 0;
             parameters.Fields["Debit"].Position = 4;

@@ -69,22 +69,22 @@ namespace Quanefen.Pastel.Common.Importing.BankStatements.Providers.CSV.Parsers
                 var transaction = new BankStatementTransaction {LinkTypeId = 1};
 
                 transaction.Date = getDate(getPreProcessedValue(record, Parameters.Fields["Date"]), Parameters.DateFormats);
-                var field1 = Parameters.Fields["Description"];
-                if (field1.MultiColumn)
+                var descriptionField = Parameters.Fields["Description"];
+                if (descriptionField.MultiColumn)
                 {
-                    var combote = new StringBuilder();
-                    for (var colIndex = 0; colIndex < field1.Positions.Length; colIndex++)
+                    var description = new StringBuilder();
+                    for (var colIndex = 0; colIndex < descriptionField.Positions.Length; colIndex++)
                     {
-                        if (field1.Positions[colIndex] != -1)
+                        if (descriptionField.Positions[colIndex] != -1)
                         {
-                            combote.Append(record.GetString(field1.Positions[colIndex]) + field1.MultiColumnSeparator);
+                            description.Append(record.GetString(descriptionField.Positions[colIndex]) + descriptionField.MultiColumnSeparator);
                         }
                     }
-                    transaction.Description = combote.ToString().Trim();
+                    transaction.Description = description.ToString().Trim();
                 }
                 else
                 {
-                    transaction.Description = getPreProcessedValue(record, field1);
+                    transaction.Description = getPreProcessedValue(record, descriptionField);
                 }
 
                 if (Parameters.Fields["Debit"].Position >= 0)

@@ -56,7 +56,7 @@ namespace Quanefen.Pastel.Common.Importing.BankStatements.Providers.CSV.Parsers
                 body.AppendLine(splitDoc[row]);
 
             var reader = new CsvReader(new StringReader(body.ToString()), Parameters.HasColumnHeaders, Parameters.Delimiter,
-                                        Parameters.TextQualifier, '\"', '#', ValueTrimmingOptions.UnquotedOnly) {MissingFieldAction = MissingFieldAction.ReplaceByEmpty};
+                                        Parameters.TextQualifier, CsvReader.DefaultEscape, CsvReader.DefaultComment, ValueTrimmingOptions.UnquotedOnly) {MissingFieldAction = MissingFieldAction.ReplaceByEmpty};
 
             reader.ParseError += reader_ParseError;
 

@@ -22,7 +22,7 @@ namespace NifService
     public static class NifServer
     {
         private static readonly XNamespace Soap = "http://schemas.xmlsoap.org/soap/envelope/";
-        private static readonly XNamespace Contract = "http://statements.example/";
+        private static readonly XNamespace Contract = "http://tempuri.org/";
         private static readonly string[] Operations = { "RequestMerchantStatement", "RetrieveMerchantStatement", "RequestTransactionTypes", "RetrieveTransactionTypes" };
 
         public static void Main(string[] args)

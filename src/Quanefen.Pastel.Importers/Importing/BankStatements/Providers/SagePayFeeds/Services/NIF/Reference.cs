@@ -1,60 +1,60 @@
 namespace Quanefen.Pastel.Common.Importing.BankStatements.Providers.SagePayFeeds.Services.NIF {
     [System.CodeDom.Compiler.GeneratedCodeAttribute("System.ServiceModel", "4.0.0.0")]
-    [System.ServiceModel.ServiceContractAttribute(Namespace="http://statements.example/", ConfigurationName="Services.NIF.INIWS_NIF")]
+    [System.ServiceModel.ServiceContractAttribute(Namespace="http://tempuri.org/", ConfigurationName="Services.NIF.INIWS_NIF")]
     public interface INIWS_NIF {
         
-        [System.ServiceModel.OperationContractAttribute(Action="http://statements.example//INIWS_NIF/RequestActionDate", ReplyAction="http://statements.example//INIWS_NIF/RequestActionDateResponse")]
+        [System.ServiceModel.OperationContractAttribute(Action="http://tempuri.org/INIWS_NIF/RequestActionDate", ReplyAction="http://tempuri.org/INIWS_NIF/RequestActionDateResponse")]
         string RequestActionDate(string ServiceKey, string Date, string Instruction, string ForwardActionDate);
         
-        [System.ServiceModel.OperationContractAttribute(Action="http://statements.example//INIWS_NIF/RequestInterimMerchantStatement", ReplyAction="http://statements.example//INIWS_NIF/RequestInterimMerchantStatementResponse")]
+        [System.ServiceModel.OperationContractAttribute(Action="http://tempuri.org/INIWS_NIF/RequestInterimMerchantStatement", ReplyAction="http://tempuri.org/INIWS_NIF/RequestInterimMerchantStatementResponse")]
         string RequestInterimMerchantStatement(string ServiceKey);
         
-        [System.ServiceModel.OperationContractAttribute(Action="http://statements.example//INIWS_NIF/RequestMerchantStatement", ReplyAction="http://statements.example//INIWS_NIF/RequestMerchantStatementResponse")]
+        [System.ServiceModel.OperationContractAttribute(Action="http://tempuri.org/INIWS_NIF/RequestMerchantStatement", ReplyAction="http://tempuri.org/INIWS_NIF/RequestMerchantStatementResponse")]
         string RequestMerchantStatement(string ServiceKey, string FromActionDate);
         
-        [System.ServiceModel.OperationContractAttribute(Action="http://statements.example//INIWS_NIF/RetrieveMerchantStatement", ReplyAction="http://statements.example//INIWS_NIF/RetrieveMerchantStatementResponse")]
+        [System.ServiceModel.OperationContractAttribute(Action="http://tempuri.org/INIWS_NIF/RetrieveMerchantStatement", ReplyAction="http://tempuri.org/INIWS_NIF/RetrieveMerchantStatementResponse")]
         string RetrieveMerchantStatement(string ServiceKey, string PollingId);
         
-        [System.ServiceModel.OperationContractAttribute(Action="http://statements.example//INIWS_NIF/RequestTransactionTypes", ReplyAction="http://statements.example//INIWS_NIF/RequestTransactionTypesResponse")]
+        [System.ServiceModel.OperationContractAttribute(Action="http://tempuri.org/INIWS_NIF/RequestTransactionTypes", ReplyAction="http://tempuri.org/INIWS_NIF/RequestTransactionTypesResponse")]
         string RequestTransactionTypes(string ServiceKey);
         
-        [System.ServiceModel.OperationContractAttribute(Action="http://statements.example//INIWS_NIF/RetrieveTransactionTypes", ReplyAction="http://statements.example//INIWS_NIF/RetrieveTransactionTypesResponse")]
+        [System.ServiceModel.OperationContractAttribute(Action="http://tempuri.org/INIWS_NIF/RetrieveTransactionTypes", ReplyAction="http://tempuri.org/INIWS_NIF/RetrieveTransactionTypesResponse")]
         string RetrieveTransactionTypes(string ServiceKey, string PollingId);
         
-        [System.ServiceModel.OperationContractAttribute(Action="http://statements.example//INIWS_NIF/LegacyCompactBatchFileUpload", ReplyAction="http://statements.example//INIWS_NIF/LegacyCompactBatchFileUploadResponse")]
+        [System.ServiceModel.OperationContractAttribute(Action="http://tempuri.org/INIWS_NIF/LegacyCompactBatchFileUpload", ReplyAction="http://tempuri.org/INIWS_NIF/LegacyCompactBatchFileUploadResponse")]
         string LegacyCompactBatchFileUpload(string UserName, string Password, string PIN, string File, string ProcessAsLegacy);
         
-        [System.ServiceModel.OperationContractAttribute(Action="http://statements.example//INIWS_NIF/LegacyBatchFileUpload", ReplyAction="http://statements.example//INIWS_NIF/LegacyBatchFileUploadResponse")]
+        [System.ServiceModel.OperationContractAttribute(Action="http://tempuri.org/INIWS_NIF/LegacyBatchFileUpload", ReplyAction="http://tempuri.org/INIWS_NIF/LegacyBatchFileUploadResponse")]
         string LegacyBatchFileUpload(string UserName, string Password, string PIN, string File, string ProcessAsLegacy);
         
-        [System.ServiceModel.OperationContractAttribute(Action="http://statements.example//INIWS_NIF/BatchFileUpload", ReplyAction="http://statements.example//INIWS_NIF/BatchFileUploadResponse")]
+        [System.ServiceModel.OperationContractAttribute(Action="http://tempuri.org/INIWS_NIF/BatchFileUpload", ReplyAction="http://tempuri.org/INIWS_NIF/BatchFileUploadResponse")]
         string BatchFileUpload(string ServiceKey, string File);
         
-        [System.ServiceModel.OperationContractAttribute(Action="http://statements.example//INIWS_NIF/RequestFileUploadReport", ReplyAction="http://statements.example//INIWS_NIF/RequestFileUploadReportResponse")]
+        [System.ServiceModel.OperationContractAttribute(Action="http://tempuri.org/INIWS_NIF/RequestFileUploadReport", ReplyAction="http://tempuri.org/INIWS_NIF/RequestFileUploadReportResponse")]
         string RequestFileUploadReport(string ServiceKey, string FileToken);
         
-        [System.ServiceModel.OperationContractAttribute(Action="http://statements.example//INIWS_NIF/RequestCombinedUploadReportForDate", ReplyAction="http://statements.example//INIWS_NIF/RequestCombinedUploadReportForDateResponse")]
+        [System.ServiceModel.OperationContractAttribute(Action="http://tempuri.org/INIWS_NIF/RequestCombinedUploadReportForDate", ReplyAction="http://tempuri.org/INIWS_NIF/RequestCombinedUploadReportForDateResponse")]
         string RequestCombinedUploadReportForDate(string ServiceKey, string Date);
         
-        [System.ServiceModel.OperationContractAttribute(Action="http://statements.example//INIWS_NIF/RequestCreditDataReport", ReplyAction="http://statements.example//INIWS_NIF/RequestCreditDataReportResponse")]
+        [System.ServiceModel.OperationContractAttribute(Action="http://tempuri.org/INIWS_NIF/RequestCreditDataReport", ReplyAction="http://tempuri.org/INIWS_NIF/RequestCreditDataReportResponse")]
         string[] RequestCreditDataReport(string ServiceKey, string FileToken);
         
-        [System.ServiceModel.OperationContractAttribute(Action="http://statements.example//INIWS_NIF/RequestAVSReport", ReplyAction="http://statements.example//INIWS_NIF/RequestAVSReportResponse")]
+        [System.ServiceModel.OperationContractAttribute(Action="http://tempuri.org/INIWS_NIF/RequestAVSReport", ReplyAction="http://tempuri.org/INIWS_NIF/RequestAVSReportResponse")]
         string RequestAVSReport(string ServiceKey, string FileToken);
         
-        [System.ServiceModel.OperationContractAttribute(Action="http://statements.example//INIWS_NIF/RequestPayNowInvoice", ReplyAction="http://statements.example//INIWS_NIF/RequestPayNowInvoiceResponse")]
+        [System.ServiceModel.OperationContractAttribute(Action="http://tempuri.org/INIWS_NIF/RequestPayNowInvoice", ReplyAction="http://tempuri.org/INIWS_NIF/RequestPayNowInvoiceResponse")]
         string RequestPayNowInvoice(string serviceKey, string fileToken);
         
-        [System.ServiceModel.OperationContractAttribute(Action="http://statements.example//INIWS_NIF/IsValidServiceKey", ReplyAction="http://statements.example//INIWS_NIF/IsValidServiceKeyResponse")]
+        [System.ServiceModel.OperationContractAttribute(Action="http://tempuri.org/INIWS_NIF/IsValidServiceKey", ReplyAction="http://tempuri.org/INIWS_NIF/IsValidServiceKeyResponse")]
         string[] IsValidServiceKey(string MethodKey, string ServiceKey, string InstructionCode, int SofwareVendorCode);
         
-        [System.ServiceModel.OperationContractAttribute(Action="http://statements.example//INIWS_NIF/AccountServiceKeys", ReplyAction="http://statements.example//INIWS_NIF/AccountServiceKeysResponse")]
+        [System.ServiceModel.OperationContractAttribute(Action="http://tempuri.org/INIWS_NIF/AccountServiceKeys", ReplyAction="http://tempuri.org/INIWS_NIF/AccountServiceKeysResponse")]
         string[] AccountServiceKeys(string MethodKey, string AccountNo, int SoftwareVendorCode);
         
-        [System.ServiceModel.OperationContractAttribute(Action="http://statements.example//INIWS_NIF/MerchantStatementSourceStatus", ReplyAction="http://statements.example//INIWS_NIF/MerchantStatementSourceStatusResponse")]
+        [System.ServiceModel.OperationContractAttribute(Action="http://tempuri.org/INIWS_NIF/MerchantStatementSourceStatus", ReplyAction="http://tempuri.org/INIWS_NIF/MerchantStatementSourceStatusResponse")]
         MerchantStatementSourceStatusResponse MerchantStatementSourceStatus(string ServiceKey, string Date);
         
-        [System.ServiceModel.OperationContractAttribute(Action="http://statements.example//INIWS_NIF/RequestDebitBatchUnauthorised", ReplyAction="http://statements.example//INIWS_NIF/RequestDebitBatchUnauthorisedResponse")]
+        [System.ServiceModel.OperationContractAttribute(Action="http://tempuri.org/INIWS_NIF/RequestDebitBatchUnauthorised", ReplyAction="http://tempuri.org/INIWS_NIF/RequestDebitBatchUnauthorisedResponse")]
         string RequestDebitBatchUnauthorised(string ServiceKey, string Date);
     }
     
